@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// These are Flurry ad spot positions, full screen included.
+/// </summary>
+public enum FlurryAdPlacement
+{
+	BannerBottom,
+	BannerTop,
+	FullScreen,
+}
