@@ -14,6 +14,8 @@ public class WaterScript : MonoBehaviour
 		// receive it.
 		forceFactor = ((!ignoreWheelColliders) ? 1 : 3);
 		if ((bool)trig.attachedRigidbody && (!ignoreWheelColliders || (ignoreWheelColliders && trig.GetType() != typeof(WheelCollider) && !((WheelEnhance)((Component)trig).GetComponent(typeof(WheelEnhance)))))){
+			if ((bool)((VehicleParent)((Component)trig.attachedRigidbody).GetComponent(typeof(VehicleParent))))
+				((VehicleParent)((Component)trig.attachedRigidbody).GetComponent(typeof(VehicleParent))).inWater = true;
 			// Drag scale runs from 0 when moving along flow to 0.2 when moving against it,
 			// opposing current velocity.
 			trig.attachedRigidbody.AddForceAtPosition((0.1f - 0.1f * UnityEngine.Vector3.Dot(flow.normalized, trig.attachedRigidbody.GetPointVelocity(trig.bounds.center).normalized)) * (-trig.attachedRigidbody.GetPointVelocity(trig.bounds.center)) * forceFactor, trig.bounds.center, ForceMode.Acceleration);
@@ -31,6 +33,12 @@ public class WaterScript : MonoBehaviour
 				trig.attachedRigidbody.AddForceAtPosition(-Physics.gravity * (float)0.2 * Mathf.Clamp(2 - ((VehicleParent)((Component)trig.attachedRigidbody).GetComponent(typeof(VehicleParent))).density, (float)0, (float)2) * forceFactor, trig.bounds.center, ForceMode.Acceleration);
 			}
 		}
+	}
+	
+	public virtual void OnTriggerExit(Collider trig)
+	{
+		if ((bool)trig.attachedRigidbody && (bool)((VehicleParent)((Component)trig.attachedRigidbody).GetComponent(typeof(VehicleParent))))
+			((VehicleParent)((Component)trig.attachedRigidbody).GetComponent(typeof(VehicleParent))).inWater = false;
 	}
 	
 	public WaterScript() //Constructor

@@ -74,6 +74,12 @@ public class PluginManager : MonoBehaviour {
 			playingForTheFirstTime = false;
 			
 			EtceteraAndroidManager.alertButtonClickedEvent += PopUpButtonClicked;
+			MoPubAndroidManager.onAdLoadedEvent += BannerAdLoaded;
+			MoPubAndroidManager.onAdFailedEvent += onAdFailedEvent;
+			MoPubAndroidManager.onInterstitialLoadedEvent += InterstitialAdLoaded;
+			MoPubAndroidManager.onInterstitialFailedEvent += onInterstitialFailedEvent;
+			FlurryAndroidManager.spaceDidReceiveAdEvent += spaceDidReceiveAdEvent;
+			FlurryAndroidManager.spaceDidFailToReceiveAdEvent += spaceDidFailToReceiveAdEvent;
 			
 			manager = this;
 			DontDestroyOnLoad(gameObject);
@@ -220,11 +226,6 @@ public class PluginManager : MonoBehaviour {
 	{
 		if(PlayerPrefs.GetInt("AdsEnabled") == 1 && !disableBannerAds)
 		{
-			// Each call adds the handlers again, so repeated calls make BannerAdLoaded run several
-			// times per load.
-			MoPubAndroidManager.onAdLoadedEvent += BannerAdLoaded;
-			MoPubAndroidManager.onAdFailedEvent += onAdFailedEvent;
-			
 			mopubBannerAdLoaded = false;
 			MoPubAndroid.createBanner(bannerAdId, MoPubAdPlacement.BottomCenter);
 		}
@@ -257,12 +258,6 @@ public class PluginManager : MonoBehaviour {
 				
 				if(!moPubInterstitialAdLoaded)
 				{
-				
-					// These handlers are added on every preload request, so they pile up across
-					// cycles.
-					MoPubAndroidManager.onInterstitialLoadedEvent += InterstitialAdLoaded;              
-					MoPubAndroidManager.onInterstitialFailedEvent += onInterstitialFailedEvent;
-					
 					MoPubAndroid.requestInterstitalAd(interstitialAdId);
 				}
 				
@@ -339,10 +334,6 @@ public class PluginManager : MonoBehaviour {
 		{
 			FlurryAndroid.setLogEnabled(false); //true shows all flurry logs in console
 			FlurryAndroid.onStartSession(flurryKey, false, false);
-			// The handlers are added on every resume, so they build up across pauses.
-			FlurryAndroidManager.spaceDidReceiveAdEvent += spaceDidReceiveAdEvent;
-			FlurryAndroidManager.spaceDidFailToReceiveAdEvent += spaceDidFailToReceiveAdEvent;
-		
 		}
 		else
 		{
