@@ -118,13 +118,13 @@ public class Scene
 		water.position = inWater ? car.transform.position : new Vector3(100, 0, 0);
 	}
 
-	/// <summary>Runs one frame of 1/60 s with the car held at its velocity.</summary>
-	public void Frame()
+	/// <summary>Runs one frame (of 1/60 s unless told) with the car held at its velocity.</summary>
+	public void Frame(float seconds = 1 / 60F)
 	{
 		car.rigidbody.velocity = car.transform.TransformDirection(velocity);
 		car.rigidbody.angularVelocity = Vector3.zero;
 		foreach (WheelCollider wheel in wheels)
 			wheel.rpm = velocity.z / (2 * (float)Math.PI * wheel.radius) * 60;
-		Engine.Frame(1 / 60F);
+		Engine.Frame(seconds);
 	}
 }

@@ -37,9 +37,15 @@ public abstract class SceneTest
 		scene = new Scene(wheelCount);
 	}
 
+	// Frames of 0.02 s, one physics step each.
 	protected void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
-			scene.Frame();
+			scene.Frame(0.02F);
+	}
+
+	protected void Press(string input, bool held = true)
+	{
+		Input.Set(input, held ? 1 : 0);
 	}
 }

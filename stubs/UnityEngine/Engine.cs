@@ -159,7 +159,7 @@ namespace UnityEngine
 				return;
 			o.destroyed = true;
 			GameObject g = o as GameObject;
-			if (g != null)
+			if (!ReferenceEquals(g, null))
 			{
 				objects.Remove(g);
 				if (g.transform.parent != null)
