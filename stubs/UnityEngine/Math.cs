@@ -74,7 +74,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
-		public override string ToString() { return string.Format("({0:F2}, {1:F2}, {2:F2})", x, y, z); }
 
 		internal N.Vector3 N { get { return new N.Vector3(x, y, z); } }
 		internal static Vector3 From(N.Vector3 v) { return new Vector3(v.X, v.Y, v.Z); }
@@ -152,7 +151,6 @@ namespace UnityEngine
 		public const float Deg2Rad = 0.01745329F;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Min(params float[] values)
 		{
@@ -161,9 +159,7 @@ namespace UnityEngine
 				m = v < m ? v : m;
 			return m;
 		}
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
@@ -215,6 +211,5 @@ namespace UnityEngine
 	{
 		public int value;
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-		public static implicit operator int(LayerMask m) { return m.value; }
 	}
 }
