@@ -67,7 +67,7 @@ public class Scene
 		car.shadowPlaneRenderer = car.shadowPlane.gameObject.AddComponent<Renderer>();
 		car.rearLight1 = Child(body.transform, "Rear Light L", new Vector3(-0.6F, 0, -2)).AddComponent<Light>();
 		car.rearLight2 = Child(body.transform, "Rear Light R", new Vector3(0.6F, 0, -2)).AddComponent<Light>();
-		// Sinks from density 1 to 1.5 in about 7 s at 60 frames a second.
+		// Sinks from density 1 to 1.5 in about 8 s at 60 frames a second.
 		car.sinkSpeed = 10;
 
 		wheels = new WheelCollider[wheelCount];
