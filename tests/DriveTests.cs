@@ -143,17 +143,18 @@ public class DriveTests : SceneTest
 	}
 
 	[Fact]
-	public void SideFrictionFollowsTheSurfaceAndTheGrip()
+	public void FrictionFollowsTheSurfaceAndTheGrip()
 	{
 		scene.velocity = new Vector3(0, 0, 20);
 		WheelCollider wheel = scene.wheels[2];
 		Frames(3);
-		float onBox = wheel.sidewaysFriction.extremumValue;
+		float onBox = wheel.sidewaysFriction.extremumValue, forwardOnBox = wheel.forwardFriction.extremumValue;
 		Assert.True(onBox > 0);
 
 		scene.ground.material.dynamicFriction = 0.3F;
 		Frames(1);
 		Assert.Equal(onBox / 2, wheel.sidewaysFriction.extremumValue, 3);
+		Assert.Equal(forwardOnBox / 2, wheel.forwardFriction.extremumValue, 1);
 
 		TerrainCollider terrain = new GameObject("Terrain").AddComponent<TerrainCollider>();
 		terrain.gameObject.AddComponent<Terrain>().terrainData = new TerrainData { physicMaterial = new PhysicMaterial { dynamicFriction = 0.45F } };
