@@ -140,6 +140,8 @@ public class CarPartsTests : SceneTest
 		Assert.Equal(0.5F, rear.mat.dynamicFriction2);
 		Assert.Equal(scene.wheels[0].steerAngle, front.transform.localEulerAngles.y, 3);
 		Assert.Equal(5, front.transform.localEulerAngles.z, 3);
+		// Nothing tilts the capsule forward or back, however long it steers.
+		Assert.Equal(0, (front.transform.localRotation * Vector3.forward).y, 5);
 		Assert.Equal(0, rear.mat.dynamicFriction);
 		Assert.Equal(PhysicMaterialCombine.Minimum, rear.mat.frictionCombine);
 

@@ -147,8 +147,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float Rad2Deg = 57.29578F;
-		public const float Deg2Rad = 0.01745329F;
+		public const float Rad2Deg = (float)(180 / Math.PI);
+		public const float Deg2Rad = (float)(Math.PI / 180);
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
