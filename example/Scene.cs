@@ -54,7 +54,7 @@ public class Scene
 		car.boostSnd = body.AddComponent<AudioSource>();
 		car.boostStartSource = body.AddComponent<AudioSource>();
 		car.reverseSnd = body.AddComponent<AudioSource>();
-		car.hitSource = body.AddComponent<AudioSource>();
+		car.hitSource = Child(body.transform, "Hit Sound", Vector3.zero).AddComponent<AudioSource>();
 		car.boostStartSnd = new AudioClip();
 		car.boostEndSnd = new AudioClip();
 		car.hits = new[] { new AudioClip() };

@@ -4,12 +4,15 @@ using Xunit;
 // V11 and V12: crashes, game over and hit effects.
 public class CrashTests : SceneTest
 {
-	// The car's body hits a collider on that layer at that speed.
+	// The car's front bumper.
+	Vector3 bumper { get { return car.transform.position + new Vector3(0, 0, 2.1F); } }
+
+	// The car's body hits a collider on that layer at that speed, at the bumper.
 	void Hit(int layer, float speed, string message = "OnCollisionEnter")
 	{
 		BoxCollider other = new GameObject("Other").AddComponent<BoxCollider>();
 		other.gameObject.layer = layer;
-		ContactPoint contact = new ContactPoint { thisCollider = car.GetComponent<BoxCollider>(), otherCollider = other, point = car.transform.position, normal = Vector3.up };
+		ContactPoint contact = new ContactPoint { thisCollider = car.GetComponent<BoxCollider>(), otherCollider = other, point = bumper, normal = Vector3.up };
 		car.gameObject.SendMessage(message, new Collision { relativeVelocity = new Vector3(0, 0, speed), contacts = new[] { contact } });
 	}
 
@@ -81,9 +84,14 @@ public class CrashTests : SceneTest
 	public void AHitSparksAndSoundsOnlyAfterTheCooldown()
 	{
 		Frames(2);
+		Vector3 start = car.transform.position, at = bumper;
 		Hit(11, 5);
 		Assert.True(car.sparks.isPlaying);
 		Assert.True(car.hitSource.isPlaying);
+		// Sparks and sound go to the contact point; the car stays where it is.
+		Assert.Equal(at, car.sparks.transform.position);
+		Assert.Equal(at, car.hitSource.transform.position);
+		Assert.Equal(start, car.transform.position);
 		car.gameObject.SendMessage("OnCollisionExit");
 		Assert.True(car.sparks.isStopped);
 
