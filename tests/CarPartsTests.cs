@@ -25,6 +25,13 @@ public class CarPartsTests : SceneTest
 		Frames(50);
 		Assert.Equal(-1, car.gear);
 		Assert.True(car.reverseSnd.isPlaying);
+
+		// At 40 m/s with the camera behind, the engine layer is at full volume and the others are
+		// silent: a volume stays within 0 to 1.
+		Input.Set(control.accelAxis, 1);
+		scene.velocity = new Vector3(0, 0, 40);
+		Frames(200);
+		Assert.Equal(new[] { 1F, 0, 0, 0 }, new[] { car.engine.volume, car.engineIdle.volume, car.engineOpen.volume, car.engineIdleOpen.volume });
 	}
 
 	[Fact]

@@ -26,7 +26,10 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public float pitch = 1, volume = 1, time, dopplerLevel = 1;
+		public float pitch = 1, time, dopplerLevel = 1;
+		float level = 1;
+		// As in the engine, the volume is kept within 0 to 1.
+		public float volume { get { return level; } set { level = Mathf.Clamp01(value); } }
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
