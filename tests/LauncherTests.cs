@@ -199,6 +199,8 @@ public class LauncherTests : SceneTest
 		Assert.False(Application.quit);
 		EtceteraAndroidManager.PressButton("Yes");
 		Assert.True(Application.quit);
+		// Quitting ends the analytics session.
+		Assert.False(FlurryAndroid.sessionOpen);
 	}
 
 	[Fact]

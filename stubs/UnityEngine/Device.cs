@@ -92,7 +92,11 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { loadedLevelName = name; }
 		public static void OpenURL(string url) { openedURL = url; }
-		public static void Quit() { quit = true; }
+		public static void Quit()
+		{
+			quit = true;
+			Engine.Send("OnApplicationQuit");
+		}
 	}
 
 	public static class PlayerPrefs

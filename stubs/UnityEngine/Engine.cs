@@ -100,7 +100,7 @@ namespace UnityEngine
 			invokes.Add(Tuple.Create(b, methodName, Time.time + delay));
 		}
 
-		static void Send(string message)
+		internal static void Send(string message)
 		{
 			running.RemoveAll(b => !b);
 			foreach (MonoBehaviour b in running.ToArray())
