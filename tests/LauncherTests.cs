@@ -237,6 +237,13 @@ public class LauncherTests : SceneTest
 		Click(480, 100);
 		Assert.Equal(1, MoPubAndroid.interstitialsShown);
 
+		// On a 480x800 screen the large buttons' columns overlap: the first button takes the tap.
+		Screen.width = 480;
+		Screen.height = 800;
+		Click(200, 10);
+		Assert.Equal("YOUR_BANNER_AD_UNIT_ID", MoPubAndroid.bannerAdUnitId);
+		Assert.False(MoPubAndroid.interstitialLoaded);
+
 		// On a smaller screen they are 160x40, 50 px apart.
 		Screen.width = 480;
 		Screen.height = 320;

@@ -117,6 +117,13 @@ namespace UnityEngine
 		/// <summary>Set by the host: where the user clicks this frame, from the top left.</summary>
 		public static Vector2? click;
 
-		public static bool Button(Rect position, string text) { return click.HasValue && position.Contains(click.Value); }
+		// As in the engine, the first button under the click uses it.
+		public static bool Button(Rect position, string text)
+		{
+			if (!click.HasValue || !position.Contains(click.Value))
+				return false;
+			click = null;
+			return true;
+		}
 	}
 }
