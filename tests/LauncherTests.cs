@@ -71,6 +71,9 @@ public class LauncherTests : SceneTest
 		Assert.True(PluginManager.isLowEndDevice);
 		Assert.Same(manager.mobileRoadShader, manager.road.material.shader);
 		Assert.Equal("YOUR_TABLET_BANNER_AD_UNIT_ID", MoPubAndroid.bannerAdUnitId);
+		manager.ShowInterstitialAd();
+		manager.ShowInterstitialAd();
+		Assert.Equal("YOUR_TABLET_INTERSTITIAL_AD_UNIT_ID", MoPubAndroid.interstitialAdUnitId);
 
 		Relaunch();
 		SystemInfo.systemMemorySize = 400;

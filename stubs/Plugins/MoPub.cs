@@ -12,6 +12,8 @@ public static class MoPubAndroid
 	public static Enum bannerPlacement;
 	public static bool bannerHidden;
 	public static string bannerKeywords;
+	// The interstitial asked for, whether it loaded, and how many were shown.
+	public static string interstitialAdUnitId;
 	public static bool interstitialLoaded;
 	public static int interstitialsShown;
 
@@ -39,6 +41,7 @@ public static class MoPubAndroid
 
 	public static void requestInterstitalAd(string adUnitId)
 	{
+		interstitialAdUnitId = adUnitId;
 		interstitialLoaded = Online;
 		if (Online)
 			MoPubAndroidManager.InterstitialLoaded();
