@@ -73,6 +73,15 @@ public class DriveTests : SceneTest
 		Assert.Equal(1, car.gear);
 		Frames(25);
 		Assert.Equal(2, car.gear);
+		// A down-shift pressed before the up-shift's delay ends cancels it.
+		Press(control.upShiftButton);
+		Frames(1);
+		Press(control.upShiftButton, false);
+		Press(control.downShiftButton);
+		Frames(1);
+		Press(control.downShiftButton, false);
+		Frames(25);
+		Assert.Equal(2, car.gear);
 		for (int i = 0; i < 2; i++)
 		{
 			Press(control.downShiftButton);

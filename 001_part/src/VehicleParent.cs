@@ -1249,7 +1249,7 @@ public class VehicleParent : MonoBehaviour
 				// A manual press during a shift that is still pending applies the pending step at
 				// once, so fast presses are not lost.
 				if (shifting)
-					gear += Input.GetButtonDown(ControlScript.upShiftButtonStatic) ? 1 : -1;
+					gear = gear + shiftDir != 0 ? gear + shiftDir : shiftDir;
 				shifting = true;
 				shiftTimer = shiftDelay;
 				shiftDir = Input.GetButtonDown(ControlScript.upShiftButtonStatic) ? 1 : -1;
