@@ -8,38 +8,36 @@ public class WheelEnhance : MonoBehaviour
 	{
 		// Sideways friction is half of grip times wideFric; Start runs after Main, so mat must
 		// already exist here.
-		mat.dynamicFriction2 = ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).grip * ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).wideFric * (float)0.5;
-		mat.staticFriction2 = ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).grip * ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).wideFric * (float)0.5;
-		parentWheelCollider = (WheelCollider)((Component)((Component)transform).transform.parent).GetComponent(typeof(WheelCollider));
-		parentCarWheelColScript = (CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript));
+		mat.dynamicFriction2 = transform.parent.GetComponent<CarWheelColScript>().grip * transform.parent.GetComponent<CarWheelColScript>().wideFric * 0.5F;
+		mat.staticFriction2 = transform.parent.GetComponent<CarWheelColScript>().grip * transform.parent.GetComponent<CarWheelColScript>().wideFric * 0.5F;
+		parentWheelCollider = transform.parent.GetComponent<WheelCollider>();
+		parentCarWheelColScript = transform.parent.GetComponent<CarWheelColScript>();
 		thisTransform = transform;
-		carVehicleParent = (VehicleParent)((Component)car).GetComponent(typeof(VehicleParent));
+		carVehicleParent = car.GetComponent<VehicleParent>();
 	}
 	
 	public virtual void FixedUpdate()
 	{
 		// Yaw follows steering, then roll follows camber; each write reads the angles back so the
 		// other axis is kept.
-		float steerAngle = parentWheelCollider.steerAngle;
-		UnityEngine.Vector3 eulerAngles = thisTransform.localEulerAngles;
-		eulerAngles.y = steerAngle;
+		Vector3 eulerAngles = thisTransform.localEulerAngles;
+		eulerAngles.y = parentWheelCollider.steerAngle;
 		thisTransform.localEulerAngles = eulerAngles;
-		float camber = parentCarWheelColScript.camber;
-		UnityEngine.Vector3 localEulerAngles = thisTransform.localEulerAngles;
-		localEulerAngles.z = camber;
+		Vector3 localEulerAngles = thisTransform.localEulerAngles;
+		localEulerAngles.z = parentCarWheelColScript.camber;
 		thisTransform.localEulerAngles = localEulerAngles;
 		// Handbrake gives the strongest grip, 0.5 of grip times wideFric, and takes priority over
 		// the brake.
-		if (parentCarWheelColScript.ebrake && UnityEngine.Input.GetButton(ControlScript.ebrakeButtonStatic))
+		if (parentCarWheelColScript.ebrake && Input.GetButton(ControlScript.ebrakeButtonStatic))
 		{
-			mat.dynamicFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * (float)0.5;
-			mat.staticFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * (float)0.5;
+			mat.dynamicFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * 0.5F;
+			mat.staticFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * 0.5F;
 			mat.frictionCombine = PhysicMaterialCombine.Average;
 		}
-		else if (!carVehicleParent.autoShift && UnityEngine.Input.GetAxis(ControlScript.brakeAxisStatic) > 0)
+		else if (!carVehicleParent.autoShift && Input.GetAxis(ControlScript.brakeAxisStatic) > 0)
 		{
-			mat.dynamicFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * (float)0.3 * UnityEngine.Input.GetAxis(ControlScript.brakeAxisStatic);
-			mat.staticFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * (float)0.3 * UnityEngine.Input.GetAxis(ControlScript.brakeAxisStatic);
+			mat.dynamicFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * 0.3F * Input.GetAxis(ControlScript.brakeAxisStatic);
+			mat.staticFriction = parentCarWheelColScript.grip * parentCarWheelColScript.wideFric * 0.3F * Input.GetAxis(ControlScript.brakeAxisStatic);
 			mat.frictionCombine = PhysicMaterialCombine.Average;
 		}
 		else
@@ -52,24 +50,20 @@ public class WheelEnhance : MonoBehaviour
 		}
 	}
 	
-	public WheelEnhance() //Constructor
-	{
-	}
-	
 	public virtual void Main()
 	{
 		mat = new PhysicMaterial();
 		// Secondary friction acts along local right, the wheel's sideways axis.
-		mat.frictionDirection2 = UnityEngine.Vector3.right;
-		mat.dynamicFriction2 = ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).grip * ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).wideFric * (float)0.5;
-		mat.staticFriction2 = ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).grip * ((CarWheelColScript)((Component)((Component)transform).transform.parent).GetComponent(typeof(CarWheelColScript))).wideFric * (float)0.5;
-		mat.bounciness = (float)0.5;
+		mat.frictionDirection2 = Vector3.right;
+		mat.dynamicFriction2 = transform.parent.GetComponent<CarWheelColScript>().grip * transform.parent.GetComponent<CarWheelColScript>().wideFric * 0.5F;
+		mat.staticFriction2 = transform.parent.GetComponent<CarWheelColScript>().grip * transform.parent.GetComponent<CarWheelColScript>().wideFric * 0.5F;
+		mat.bounciness = 0.5F;
 		mat.bounceCombine = PhysicMaterialCombine.Average;
-		((CapsuleCollider)((CapsuleCollider)((Component)this).GetComponent(typeof(CapsuleCollider)))).material = mat;
+		GetComponent<CapsuleCollider>().material = mat;
 	}
 	
 	[NonSerialized]
-	public UnityEngine.Transform car;
+	public Transform car;
 	[NonSerialized]
 	public PhysicMaterial mat;
 	[NonSerialized]
@@ -78,6 +72,6 @@ public class WheelEnhance : MonoBehaviour
 	public float poppedHeight;
 	private WheelCollider parentWheelCollider;
 	private CarWheelColScript parentCarWheelColScript;
-	private UnityEngine.Transform thisTransform;
+	private Transform thisTransform;
 	private VehicleParent carVehicleParent;
 }
