@@ -7,10 +7,6 @@ using UnityEngine;
 [Serializable]
 public class CamSmoothFollow : MonoBehaviour
 {
-	public CamSmoothFollow() //Constructor
-	{
-	}
-	
 	public virtual void LateUpdate()
 	{
 		if (!target)

@@ -7,10 +7,6 @@ using UnityEngine;
 [Serializable]
 public class CameraScript : MonoBehaviour
 {
-	public CameraScript() //Constructor
-	{
-	}
-	
 	public virtual void Start()
 	{
 		pos = PlayerPrefs.GetInt("CurrentCamType");

@@ -8,10 +8,6 @@ using UnityEngine;
 [Serializable]
 public class CarWheelColScript : MonoBehaviour
 {
-	public CarWheelColScript() //Constructor
-	{
-	}
-	
 	public virtual void Main()
 	{
 		// VehicleParent.FixedUpdate restores steered and inverseSteer from these every step, once

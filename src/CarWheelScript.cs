@@ -8,10 +8,6 @@ using UnityEngine;
 [Serializable]
 public class CarWheelScript : MonoBehaviour
 {
-	public CarWheelScript() //Constructor
-	{
-	}
-	
 	public bool doesSkid;
 	public AudioSource screech;
 	public AudioSource popSound;

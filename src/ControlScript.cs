@@ -9,10 +9,6 @@ using UnityEngine;
 [Serializable]
 public class ControlScript : MonoBehaviour
 {
-	public ControlScript() //Constructor
-	{
-	}
-	
 	public virtual void Awake()
 	{
 		accelAxisStatic = accelAxis;
