@@ -9,9 +9,7 @@ using UnityEngine;
 [System.Serializable]
 public class VehicleParent : MonoBehaviour
 {
-	public VehicleParent() {}
-
-	virtual public void  Start()
+	public virtual void Start()
 	{
 		isFirstFrame = true;
 		// A missing key reads as 0, which turns off tilt steering.
@@ -116,7 +114,7 @@ public class VehicleParent : MonoBehaviour
 	/// Replaces inputs after they are read: everything is zeroed once the run is over, and on touch
 	/// devices pedals and ebrake come from the touch flags.
 	/// </summary>
-	virtual public void  InputOverride()
+	public virtual void InputOverride()
 	{
 		if (gameOver)
 		{
@@ -180,7 +178,7 @@ public class VehicleParent : MonoBehaviour
 		}
 	}
 
-	virtual public void  LateUpdate()
+	public virtual void LateUpdate()
 	{
 		shakeFactor = 0;
 		if (collidedWithCars)
@@ -249,7 +247,7 @@ public class VehicleParent : MonoBehaviour
 		isFirstFrame = false;
 	}
 
-	virtual public void  FixedUpdate()
+	public virtual void FixedUpdate()
 	{
 		if (ai)
 		{
@@ -879,7 +877,7 @@ public class VehicleParent : MonoBehaviour
 		}
 	}
 
-	virtual public void  Update()
+	public virtual void Update()
 	{
 		if (!ai)
 		{
@@ -1652,7 +1650,7 @@ public class VehicleParent : MonoBehaviour
 			crashing = true;
 	}
 
-	virtual public void  OnCollisionEnter(Collision col)
+	public virtual void OnCollisionEnter(Collision col)
 	{
 		if (col.contacts.Length > 0)
 		{
@@ -1699,16 +1697,15 @@ public class VehicleParent : MonoBehaviour
 				{
 					if (colTime == 0)
 					{
-						float hitStrength = col.relativeVelocity.sqrMagnitude;
 						if (!sparks.isPlaying)
 						{
 							sparks.transform.position = col.contacts[0].point;
 							sparks.transform.rotation = Quaternion.LookRotation(-rigidbody.velocity.normalized, col.contacts[0].normal);
-							sparks.startSpeed = Mathf.Clamp(Mathf.Sqrt(hitStrength) * 0.2F, 2, 10);
+							sparks.startSpeed = Mathf.Clamp(Mathf.Sqrt(impactSqr) * 0.2F, 2, 10);
 							sparks.Play();
 						}
 						hitSource.transform.position = col.contacts[0].point;
-						hitSource.volume = Mathf.Clamp(Mathf.Max(5, hitStrength) / 100, 0.1F, 1) * volumeFactor;
+						hitSource.volume = Mathf.Clamp(Mathf.Max(5, impactSqr) / 100, 0.1F, 1) * volumeFactor;
 						hitSource.pitch = (0.8F + UnityEngine.Random.Range(0F, 0.4F)) * Time.timeScale;
 						hitSource.clip = hits[UnityEngine.Random.Range(0, hits.Length)];
 						hitSource.Play();
@@ -1721,7 +1718,7 @@ public class VehicleParent : MonoBehaviour
 		}
 	}
 
-	virtual public void  OnCollisionStay(Collision stayCol)
+	public virtual void OnCollisionStay(Collision stayCol)
 	{
 		colliding = true;
 		if (stayCol.contacts.Length > 0)
@@ -1737,7 +1734,7 @@ public class VehicleParent : MonoBehaviour
 		}
 	}
 
-	virtual public void  OnCollisionExit()
+	public virtual void OnCollisionExit()
 	{
 		colliding = false;
 		rollCrash = false;
@@ -1745,7 +1742,7 @@ public class VehicleParent : MonoBehaviour
 			sparks.Stop();
 	}
 
-	virtual public void  ToggleIgnition()
+	public virtual void ToggleIgnition()
 	{
 		// With canSink on, Update sets ignition from wantsToBeOn every frame, so the toggle must
 		// go there.
@@ -1755,7 +1752,7 @@ public class VehicleParent : MonoBehaviour
 			ignition = !ignition;
 	}
 
-	virtual public void  RecalculateDriveFactor()
+	public virtual void RecalculateDriveFactor()
 	{
 		float drivenCount = 0;
 		for (int i = 0; i < wheels.Length; i++)
@@ -1768,7 +1765,7 @@ public class VehicleParent : MonoBehaviour
 		driveFactor = Mathf.Min(4, drivenCount) <= 2 ? 1 : 2 / (Mathf.Min(4, drivenCount) * 0.75F);
 	}
 
-	virtual public void  SetDoppler(float n)
+	public virtual void SetDoppler(float n)
 	{
 		if (hasEngine)
 		{
@@ -1801,7 +1798,7 @@ public class VehicleParent : MonoBehaviour
 		}
 	}
 
-	virtual public void  Main()
+	public virtual void Main()
 	{
 		// Creates the steering frame crabby, the slope frame norm and the body friction material;
 		// FixedUpdate and Update use them every step.
@@ -2100,7 +2097,7 @@ public class VehicleParent : MonoBehaviour
 	/// <summary>
 	/// Layer mask for the shadow raycast.
 	/// </summary>
-	private LayerMask cityLayer = (LayerMask)2048;
+	private LayerMask cityLayer = 2048;
 	private RaycastHit hitInfo = new RaycastHit();
 	private float tiltSensitivity;
 	public float touchSteeringInput = 0.0F;
